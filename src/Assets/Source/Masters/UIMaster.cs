@@ -190,6 +190,17 @@ namespace Assets.Source.Masters
 		}
 
 		/// <summary>
+		/// Called by a level button on the levels screen with the level's index.
+		/// </summary>
+		public void StartLevel(int level)
+		{
+			DataContainer.instance.gameMode = DataContainer.GameModes.LEVELMODE;
+			DataContainer.instance.currentLevel = level;
+			AudioMaster.instance.ButtonClick();
+			GameMaster.instance.ChangeGameState(GameMaster.GameState.ShowAdStart);
+		}
+
+		/// <summary>
 		/// Matches the on-screen controls and the car's steering flags to the saved control type.
 		/// </summary>
 		private void ApplyControls()
