@@ -43,7 +43,7 @@ public class UpgradeMaster : MonoBehaviour
 		// For example, 4 prices allow levels up to 3.
 		if (level + 1 >= prices.Length)
 		{
-			lvlText.text = "LEVEL " + level;
+			lvlText.text = "LEVEL " + (level + 1);
 			button.gameObject.SetActive(false);
 		}
 		else

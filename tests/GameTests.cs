@@ -293,7 +293,7 @@ public class GameTests
         data.userCash = 1000;
         upgrades.UpgradeEngine();
         upgrades.UpgradeEngine();
-        Assert.Equal("LEVEL 3", upgrades.engineLevelText.text);
+        Assert.Equal("LEVEL 4", upgrades.engineLevelText.text);
         Assert.False(upgrades.engineBtn.gameObject.activeSelf);
     }
 
