@@ -325,7 +325,7 @@ namespace Assets.Source.Masters
 			GameObject[] cargos = GameObject.FindGameObjectsWithTag("Cargo");
 			foreach (GameObject cargo in cargos)
 			{
-				Destroy(cargo.gameObject);
+				Destroy(cargo);
 			}
 			AudioMaster.instance.ButtonClick();
 
@@ -407,9 +407,7 @@ namespace Assets.Source.Masters
 		{
 			// The scrollbar value is rounded. Values up to 0.5 give automatic forward and anything
 			// above gives reverse.
-			int val_i = Mathf.RoundToInt(val);
-
-			if (val_i == 0)
+			if (Mathf.RoundToInt(val) == 0)
 			{
 				GameMaster.instance.playerCarGO.GetComponent<RCCCarControllerV2>().changingGear = false;
 				GameMaster.instance.playerCarGO.GetComponent<RCCCarControllerV2>().automaticGear = true;
